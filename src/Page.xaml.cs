@@ -163,6 +163,7 @@ namespace dloop
                 eque[i] = sr.ReadLine();
                 eans[i] = sr.ReadLine();
             }
+            sr.Close();
 
             for (k = 0; k < lrcnt; k++)
                 lrect[k].Visibility = Visibility.Collapsed;
@@ -283,9 +284,10 @@ namespace dloop
         private void new_puzzle()
         {
             clear_puzzle();
-            cur_puzzle = (short)ran.Next(1, 100);
+            cur_puzzle = (short)ran.Next(1, 101);
             undo_cnt = 0;
             save_undo();
+            status = true;
             que = eque[cur_puzzle];
             ans = eans[cur_puzzle];
             for (i = 0; i < tb; i++)
@@ -300,7 +302,10 @@ namespace dloop
         }
         private void save_undo()
         {
-            undo_cnt = undo_cnt + 1;
+            if (undo_cnt == 299)
+                Array.Copy(undo_puzzle, lrcnt, undo_puzzle, 0, 299 * lrcnt);
+            else
+                undo_cnt = undo_cnt + 1;
             chk_undo = false;
             for (k = 0; k < lrcnt; k++)
                 undo_puzzle[undo_cnt, k] = ((SolidColorBrush)lrect[k].Fill).GetValue(SolidColorBrush.ColorProperty).ToString();
@@ -406,14 +411,16 @@ namespace dloop
         {
             resume.IsOpen = false;
             pause1.Visibility = Visibility.Visible;
-            clk.Start();
+            if (status)
+                clk.Start();
         }
 
         private void hbtn_Click(object sender, RoutedEventArgs e)
         {
             helppop.IsOpen = false;
             help1.Visibility = Visibility.Visible;
-            clk.Start();
+            if (status)
+                clk.Start();
         }
 
         private void help1_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

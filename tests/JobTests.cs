@@ -10,7 +10,6 @@ using System.Windows.Shapes;
 using Silverlight;
 using Xunit;
 
-// Each job through the Host, as the start command drives App and Page.
 public class JobTests
 {
     readonly StringWriter screen = new();
@@ -129,6 +128,10 @@ public class JobTests
         Assert.Equal(Colors.Black, Fill(3));
         Do("click undo1", "click undo1");
         Assert.All(All, k => Assert.Equal(Colors.White, Fill(k)));
+        Do([.. Enumerable.Repeat(Mark(0, "brect"), 299).SelectMany(s => s), .. Mark(1, "brect")]);
+        Assert.Equal(Colors.Black, Fill(1));
+        Do("click undo1");
+        Assert.Equal((Colors.Black, Colors.White), (Fill(0), Fill(1)));
     }
 
     [Theory]
@@ -170,13 +173,9 @@ public class JobTests
     }
 
     [Fact]
-    public void ErrorReport_TheOverflowingStepIsHandedToTheHostingPage()
+    public void ErrorReport_AFailingHandlerIsHandedToTheHostingPage()
     {
-        Do("click pracmode");
-        var step = Mark(0, "brect");
-        Assert.DoesNotContain("Error", Do([.. Enumerable.Repeat(step, 298).SelectMany(s => s)]));
-        Assert.Contains("throw new Error(\"Unhandled Error in Silverlight 2 Application ", Do(step));
-        Do("click new1");
-        Assert.True(Find<Popup>("spuz").IsOpen);
+        Find<Image>("new1").MouseLeftButtonDown += delegate { throw new InvalidOperationException("lost"); };
+        Assert.Contains("throw new Error(\"Unhandled Error in Silverlight 2 Application lost", Do("click new1"));
     }
 }

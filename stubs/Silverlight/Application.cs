@@ -90,7 +90,6 @@ namespace System.Windows
             type == typeof(double) ? double.Parse(text, CultureInfo.InvariantCulture)
             : type == typeof(Brush) ? new SolidColorBrush((Color)typeof(Colors).GetProperty(text).GetValue(null))
             : type == typeof(ImageSource) ? new BitmapImage(new Uri(text, UriKind.Relative))
-            : type.IsEnum ? Enum.Parse(type, text)
             : text;
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for Silverlight's System.Windows with .Input, .Threading, .Resources and .Browser: the element tree,
-// its events, and one dispatcher whose queued work and timers run, in real time, while the Host lets it. Nothing draws.
+// its events, and a dispatcher that runs queued work and due timers when the Host lets it. Nothing draws.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -159,11 +159,7 @@ namespace System.Windows.Browser
 
     public class HtmlWindow
     {
-        public object Eval(string code)
-        {
-            Console.WriteLine(code);
-            return null;
-        }
+        public void Eval(string code) => Console.WriteLine(code);
     }
 }
 
