@@ -182,7 +182,6 @@ namespace dloop
         }
         private void Page_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            lrct = new Rectangle();
             lrct = sender as Rectangle;
             linesel.HorizontalOffset = (double)(sender as Rectangle).GetValue(Canvas.LeftProperty) - 16;
             linesel.VerticalOffset = (double)(sender as Rectangle).GetValue(Canvas.TopProperty) - 16;
