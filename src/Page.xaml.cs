@@ -96,9 +96,9 @@ namespace dloop
                         lrect[cnt].Fill = new SolidColorBrush(Colors.Gray);
                         lrect[cnt].SetValue(Canvas.TopProperty, Convert.ToDouble(offr));
                         lrect[cnt].SetValue(Canvas.LeftProperty, Convert.ToDouble(offc));
-                        lrect[cnt].MouseLeftButtonDown += new MouseButtonEventHandler(Page_MouseLeftButtonDown);
-                        lrect[cnt].MouseEnter += new MouseEventHandler(Page_MouseEnter);
-                        lrect[cnt].MouseLeave += new MouseEventHandler(Page_MouseLeave);
+                        lrect[cnt].MouseLeftButtonDown += new MouseButtonEventHandler(line_MouseLeftButtonDown);
+                        lrect[cnt].MouseEnter += new MouseEventHandler(line_MouseEnter);
+                        lrect[cnt].MouseLeave += new MouseEventHandler(line_MouseLeave);
 
                         cimg[cnt] = new Image();
                         cimg[cnt].Height = 13;
@@ -133,9 +133,9 @@ namespace dloop
                     lrect[cnt].Fill = new SolidColorBrush(Colors.Gray);
                     lrect[cnt].SetValue(Canvas.TopProperty, Convert.ToDouble(offr));
                     lrect[cnt].SetValue(Canvas.LeftProperty, Convert.ToDouble(offc));
-                    lrect[cnt].MouseLeftButtonDown += new MouseButtonEventHandler(Page_MouseLeftButtonDown);
-                    lrect[cnt].MouseEnter += new MouseEventHandler(Page_MouseEnter);
-                    lrect[cnt].MouseLeave += new MouseEventHandler(Page_MouseLeave);
+                    lrect[cnt].MouseLeftButtonDown += new MouseButtonEventHandler(line_MouseLeftButtonDown);
+                    lrect[cnt].MouseEnter += new MouseEventHandler(line_MouseEnter);
+                    lrect[cnt].MouseLeave += new MouseEventHandler(line_MouseLeave);
 
                     cimg[cnt] = new Image();
                     cimg[cnt].Height = 13;
@@ -171,16 +171,16 @@ namespace dloop
             solution1.Visibility = Visibility.Collapsed;     
             spuz.IsOpen = true;
         }
-        private void Page_MouseLeave(object sender, MouseEventArgs e)
+        private void line_MouseLeave(object sender, MouseEventArgs e)
         {
             (sender as Rectangle).Cursor = Cursors.Arrow;
         }
-        private void Page_MouseEnter(object sender, MouseEventArgs e)
+        private void line_MouseEnter(object sender, MouseEventArgs e)
         {
             (sender as Rectangle).Cursor = Cursors.Hand;
             linesel.IsOpen = false;
         }
-        private void Page_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void line_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             lrct = sender as Rectangle;
             linesel.HorizontalOffset = (double)(sender as Rectangle).GetValue(Canvas.LeftProperty) - 16;
