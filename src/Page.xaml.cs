@@ -47,7 +47,7 @@ namespace dloop
             lrcnt = 112;
             tr = 7;
             tc = 7;
-            tb = 7*tr;
+            tb = tc*tr;
             undo_cnt = 0;
             
             lrect = new Rectangle[lrcnt];
