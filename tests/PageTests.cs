@@ -10,13 +10,13 @@ using System.Windows.Shapes;
 using Silverlight;
 using Xunit;
 
-public class JobTests
+public class PageTests
 {
     readonly StringWriter screen = new();
     readonly dloop.Page page;
     static readonly int[] All = Enumerable.Range(0, 112).ToArray();
 
-    public JobTests()
+    public PageTests()
     {
         Console.SetOut(screen);
         Host.Start(new dloop.App());
